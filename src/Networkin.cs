@@ -10,8 +10,8 @@ using UnityEngine;
 /// </summary>
 public class Networkin : MonoBehaviour
 {
-    string host = "game-server.example";
-    int port = 5100;
+    public string host = "game-server.example";
+    public int port = 5100;
     TcpClient client;
     List<byte[]> toSend = new List<byte[]>();
     float connTime;
