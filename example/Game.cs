@@ -12,11 +12,9 @@ public class Game
     public const string Usage = "commands: wait S | mouse X Y | press B | release B | scroll D | select N | gizmos | quit";
     public static readonly Color Red = new Color(1, 0.2f, 0.2f, 1), Blue = new Color(0.2f, 0.4f, 1, 1);
     public Camera camera;
-    public Networkin networkin;
     public Panel panel;
     public Agent[] agents;
     public PlayerSlot[] slots;
-    public Player player;
     public Tut[] hints;
 
     /// <summary>A new scene: 1024 x 512 pixels show x -8..8 and y -4..4, 64 pixels a unit.</summary>
@@ -32,8 +30,7 @@ public class Game
         game.camera.orthographicSize = 4;
         game.camera.gameObject.AddComponent<CameraControls>();
         Make("EventSystem", root).AddComponent<EventSystem>();
-        game.networkin = Make("Networkin", root).AddComponent<Networkin>();
-        game.networkin.host = "localhost";
+        Make("Networkin", root).AddComponent<Networkin>().host = "localhost";
         game.panel = Make("Panel", root).AddComponent<Panel>();
         game.panel.numbs = new[] { Counter(game.panel, "Red", Red, 8, 10, 10), Counter(game.panel, "Blue", Blue, 10, 0, 120) };
         game.panel.numbs[0].toggle.isOn = true;
@@ -46,9 +43,8 @@ public class Game
         game.agents = new[] { Emitter(root, ball, Red, -6, 0, 90), Emitter(root, ball, Red, 1, 0, 0), Emitter(root, ball, Blue, -6, -3, 90) };
         game.slots = new[] { Slot(root, -2, 0), Slot(root, 8, -3) };
 
-        game.player = Make("Player", root).AddComponent<Player>();
         var line = new GameObject("Line") { prefab = true };
-        game.player.baseLineRenderer = line.AddComponent<LineRenderer>();
+        Make("Player", root).AddComponent<Player>().baseLineRenderer = line.AddComponent<LineRenderer>();
         line.AddComponent<EdgeCollider2D>().edgeRadius = 0.2f;
         line.AddComponent<Line>();
 

@@ -95,12 +95,6 @@ public abstract class Collider2D : Behaviour
     // Within this much of the point, in x and y.
     internal abstract bool Contains(Vector2 p, float margin = 0);
 
-    internal static void Clear()
-    {
-        touching.Clear();
-        wasDown = false;
-    }
-
     // Bodies move by their velocity; circles that start to overlap, one of them on a body, send
     // OnTriggerEnter2D to each side's object and its body's object.
     internal static void Step()

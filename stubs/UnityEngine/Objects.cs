@@ -15,7 +15,7 @@ public class Object
 
     public static implicit operator bool(Object o) => o is not null && o.alive;
 
-    /// <summary>Takes effect at the end of the frame.</summary>
+    // Takes effect at the end of the frame.
     public static void Destroy(Object obj) => GameObject.doomed.Add((GameObject)obj);
 
     public static T[] FindObjectsOfType<T>() where T : Object =>
@@ -50,7 +50,7 @@ public class GameObject : Object
     internal static List<GameObject> scene = new List<GameObject>(), doomed = new List<GameObject>();
     internal List<Component> components = new List<Component>();
     internal bool destroyed;
-    /// <summary>Host side: a template that doesn't run itself; its clones do.</summary>
+    // Host side: a template that doesn't run itself; its clones do.
     public bool prefab;
     public int layer;
     public Transform transform { get; }
@@ -94,7 +94,7 @@ public class GameObject : Object
             Tree().Where(g => g.running).ToList().ForEach(g => g.Wake());
     }
 
-    /// <summary>Calls the named method on every script of this object.</summary>
+    // Calls the named method on every script of this object.
     public void SendMessage(string methodName, object value = null)
     {
         foreach(var s in components.OfType<MonoBehaviour>().ToList())
@@ -140,13 +140,12 @@ public class GameObject : Object
         doomed.Clear();
     }
 
-    /// <summary>Host side: destroys every object and starts time and input anew, as a new scene.</summary>
+    // Host side: destroys every object and starts time and input anew, as a new scene.
     public static void ClearScene()
     {
         scene.Where(g => !g.transform.parent).ToList().ForEach(g => g.Kill());
         doomed.Clear();
         Coroutine.all.Clear();
-        Collider2D.Clear();
         Time.frameCount = 0;
         Input.mousePosition = default;
         Input.mouseButtons = new bool[3];
@@ -233,7 +232,6 @@ public class Coroutine
     internal static List<Coroutine> all = new List<Coroutine>();
     internal MonoBehaviour owner;
     internal IEnumerator routine;
-    int frame;
     float until;
 
     // Runs to the next yield: null waits a frame, WaitForSeconds until Time.time reaches it.
@@ -249,8 +247,7 @@ public class Coroutine
             Debug.LogException(e, owner);
             return false;
         }
-        frame = Time.frameCount + 1;
-        until = routine.Current is WaitForSeconds w ? Time.time + w.seconds - 0.0001f : 0;
+        until = Time.time + Math.Max((routine.Current as WaitForSeconds)?.seconds ?? 0, 0.01f) - 0.0001f;
         return true;
     }
 
@@ -258,7 +255,7 @@ public class Coroutine
     internal static void RunAll()
     {
         foreach(var c in all.ToList())
-            if(!c.owner.gameObject.running || Time.frameCount >= c.frame && Time.time >= c.until && !c.Step())
+            if(!c.owner.gameObject.running || Time.time >= c.until && !c.Step())
                 all.Remove(c);
     }
 }
@@ -269,7 +266,7 @@ public static class Time
     public static int frameCount { get; internal set; }
     public static float time => frameCount * deltaTime;
 
-    /// <summary>Host side: runs one frame.</summary>
+    // Host side: runs one frame.
     public static void RunFrame()
     {
         frameCount++;
