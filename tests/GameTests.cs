@@ -83,7 +83,7 @@ public class GameTests
     public void ClickingTheEmptyEdgeSlotMovesTheCatcherNotOverTheUiAndBallsPassUncaught()
     {
         blue.toggle.screenRect = new Rect(1000, 50, 30, 30);
-        Run("mouse 1016 64", "press 0", "release 0", "mouse 384 256", "press 0", "release 0");
+        Run("mouse 384 256", "press 0", "release 0", "mouse 1016 64", "press 0", "release 0");
         Assert.Equal((true, false), holding);
         blue.toggle.screenRect = default;
         Run("mouse 1016 64", "press 0", "release 0", "wait 1.5");
@@ -160,7 +160,8 @@ public class GameTests
             Time.RunFrame();
             await Task.Delay(1);
         }
-        var (stream, bytes, got) = ((await accept).GetStream(), new byte[4], "");
+        var (stream, bytes, got) = ((await accept.WaitAsync(TimeSpan.FromSeconds(5))).GetStream(), new byte[4], "");
+        stream.ReadTimeout = 5000;
         while(!got.EndsWith("ORBZ"))
         {
             stream.ReadExactly(bytes);
@@ -193,6 +194,7 @@ public class GameTests
         Assert.Equal(Game.Blue, blue.text.color);
         Run("wait 2");
         Assert.False(blink.enabled);
+        Assert.Equal(1, Enumerable.Range(0, 25).Min(_ => { Time.RunFrame(); return blue.text.color.a; }));
         blink.blinkFor = 0;
         blink.enabled = true;
         Run("wait 3");
