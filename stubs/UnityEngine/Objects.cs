@@ -56,7 +56,7 @@ public class GameObject : Object
     public Transform transform { get; }
     public bool activeSelf { get; private set; } = true;
     public bool activeInHierarchy => activeSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
-    internal bool running => !destroyed && activeInHierarchy && !(transform.parent ? transform.root.gameObject : this).prefab;
+    internal bool running => !destroyed && activeInHierarchy && !transform.root.gameObject.prefab;
     internal override bool alive => !destroyed;
 
     public GameObject(string name)
