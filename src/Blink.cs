@@ -13,7 +13,8 @@ public class Blink : MonoBehaviour
     void OnEnable()
     {
         // The blink loop checks enabled, so turning the component off ends the blinking after the
-        // current phase.
+        // current phase; turning it on again starts the blinking anew.
+        StopAllCoroutines();
         StartCoroutine(DoBlink());
         // A blinkFor of zero or less blinks with no end until something else disables the
         // component.

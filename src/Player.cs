@@ -44,8 +44,13 @@ public class Player : MonoBehaviour
 		while(true)
 		{
             var selectedNumb = Panel.Singleton.Selected;
-            // Selected is null when no toggle is on, and then this throws. With no points, the
+            // Selected is null when no toggle is on, and then nothing is drawn. With no points, the
             // counter blinks instead.
+            if(selectedNumb == null)
+            {
+                yield return null;
+                continue;
+            }
             if(selectedNumb.score <= 0)
             {
                 selectedNumb.text.GetComponentInChildren<Blink>().enabled = true;

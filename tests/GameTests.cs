@@ -98,7 +98,7 @@ public class GameTests
     [Fact]
     public void DragsDrawStraightAndFreehandLinesChargingTheirLength()
     {
-        Run("mouse 512 384", "press 0", "mouse 704 384", "wait 0.1", "release 0");
+        Run("select 0", "wait 0.1", "select 1", "mouse 512 384", "press 0", "mouse 704 384", "wait 0.1", "release 0");
         var line = lines.Single();
         Assert.Equal((3f, 7, Game.Red, 8), (Game.Length(line), red.score, line.GetComponent<LineRenderer>().startColor, line.gameObject.layer));
         Run("mouse 512 128", "press 1", "mouse 576 128", "wait 0.1", "mouse 576 192", "wait 0.1", "release 1");
@@ -117,6 +117,9 @@ public class GameTests
         Assert.Equal((0, 3f), (red.score, Game.Length(lines.Single())));
         var alphas = Enumerable.Range(0, 25).Select(_ => { Time.RunFrame(); return red.text.color.a; }).ToList();
         Assert.Equal((0f, 1f), (alphas.Min(), alphas.Max()));
+        // Re-enabled after each timeout, the blink starts anew and does not pile up.
+        Run("select 2", "wait 30");
+        Assert.InRange(Enumerable.Range(0, 25).Count(_ => { Time.RunFrame(); return blue.text.color.a == 0; }), 5, 6);
     }
 
     [Fact]

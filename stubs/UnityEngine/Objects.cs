@@ -223,6 +223,8 @@ public class MonoBehaviour : Behaviour
             Coroutine.all.Add(c);
         return c;
     }
+
+    public void StopAllCoroutines() => Coroutine.all.RemoveAll(c => c.owner == this);
 }
 
 public record WaitForSeconds(float seconds);
