@@ -64,7 +64,7 @@ public class Bullet : MonoBehaviour
         {
             if(leftSpawn)
             {
-                Destroy(base.gameObject);
+                Destroy(gameObject);
                 // Scores only if a catcher touched it first and this emitter has the same colour,
                 // and then the emitter grows by 30%.
                 if(hitPlayer && touchedColor == agent.GetComponentInChildren<SpriteRenderer>().color)

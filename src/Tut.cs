@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using Renderer = UnityEngine.Renderer;
 
 /// <summary>
 /// A hint that fades out and removes itself once the chosen mouse button is pressed.
