@@ -32,9 +32,8 @@ public class Networkin : MonoBehaviour
                 // starts on the next frame.
                 if(Time.time - connTime > 5)
                 {
-					var z = client;
+					client.Close();
 					client = null;
-					z.Close();
                 }
                 return;
             }
