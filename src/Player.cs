@@ -24,7 +24,7 @@ public class Player : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine(DoTheThing());
+        StartCoroutine(DrawLines());
 	}
 
 	public static float Length(IList<Vector3> points)
@@ -37,7 +37,7 @@ public class Player : MonoBehaviour
 		return length;
 	}
 
-	IEnumerator DoTheThing()
+	IEnumerator DrawLines()
     {
         // Waits one frame so Panel.Awake has set Singleton before it is used.
         yield return null;
