@@ -253,10 +253,11 @@ public class Coroutine
         return true;
     }
 
-    // Those of an inactive or destroyed object stop; a disabled behaviour's go on.
+    // Those of an inactive or destroyed object stop, and one stopped earlier in the frame steps no
+    // more; a disabled behaviour's go on.
     internal static void RunAll()
     {
-        foreach(var c in all.ToList())
+        foreach(var c in all.ToList().Where(all.Contains))
             if(!c.owner.gameObject.running || Time.time >= c.until && !c.Step())
                 all.Remove(c);
     }
